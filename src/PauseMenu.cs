@@ -1,0 +1,259 @@
+using UnityEngine;
+
+public class PauseMenu : MonoBehaviour 
+{
+	public UIToolkit _endLevelToolkit;
+	public UIToolkit _textToolkit;
+	private UITextInstance _levelLabel;
+	private UISprite _background;
+	private UIButton _pause;
+	private UIButton _play;
+	private float _showStarsTimer;
+	private bool _showingStars;
+	private bool _firstUpdate = true;
+	private UISprite[] _stars = new UISprite[3];
+
+
+	// Use this for initialization
+	void Start () 
+	{
+		float width = 480;
+		if(UI.isHD)
+		{
+		   width = 800;
+		}
+		// Reference width is 480 or 800 in HD, so on an 800-wide HD screen scaleFactor is 1 and on
+		// a 1600-wide one it is 2.
+		float scaleFactor = (float)Screen.width / width;
+		//draw background
+		UITextureInfo texInfo = _endLevelToolkit.textureInfoForFilename("background.png");
+		Rect sourceRect = new Rect(0, 0, texInfo.frame.width, texInfo.frame.height);
+		// Create a sprite instance, initialize it with a rect, depth and color.
+		// Also pass in the uv rect from the atlas.
+		// NOTE: the region rect and the position rect are not the same thing!
+		_background = new UISprite(sourceRect, 12, texInfo.uvRect);
+		_endLevelToolkit.addSprite( _background ); // Adds the game object and mesh renderer for this sprite to the toolkit.
+		_background.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
+		_background.positionFromCenter(0.1f, 0f);
+
+
+		//manage level level
+		UIText text = new UIText(_textToolkit, "UI/Text/prototype", "UI/Text/prototype.png");
+        _levelLabel = text.addTextInstance(string.Empty + LevelManager.GetInstance().getCurrentLevel(), 0, 0, 1f, 1 );
+		_levelLabel.parentUIObject = _background;
+		_levelLabel.scale = new Vector3(scaleFactor, scaleFactor, 1);
+		_levelLabel.positionFromCenter(-.42f, 0f );
+		// Moves the text toolkit 10 units along negative z relative to the sprite toolkit.
+		_textToolkit.transform.position -= Vector3.forward * 10;
+
+		//draw pause title
+		UITextureInfo texInfo2 = _endLevelToolkit.textureInfoForFilename("pause.png");
+		Rect sourceRect2 = new Rect( 0, 0, texInfo2.frame.width, texInfo2.frame.height );
+		UISprite staticLevel2 = new UISprite( sourceRect2, 11, texInfo2.uvRect );
+		_endLevelToolkit.addSprite( staticLevel2 ); // Adds the game object and mesh renderer for this sprite to the toolkit.
+		staticLevel2.parentUIObject = _background;
+		staticLevel2.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
+		staticLevel2.positionFromCenter(-.28f, 0f );
+
+
+		//draw stars
+		for(var i = 0; i < 3; i++)
+		{
+			UITextureInfo textInfo3 = _endLevelToolkit.textureInfoForFilename("star_outline.png");
+			Rect sourceRect3 = new Rect(0,0,textInfo3.frame.width, textInfo3.frame.height);
+			UISprite staticSprite3 = new UISprite( sourceRect3, 8, textInfo3.uvRect );
+			_endLevelToolkit.addSprite( staticSprite3 ); // Adds the game object and mesh renderer for this sprite to the toolkit.
+			staticSprite3.parentUIObject = _background;
+			staticSprite3.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
+			// The middle star sits at a different vertical offset from the two side stars; the
+			// earned-star loop repeats these positions so each earned star covers its outline.
+			if(i == 1)
+			{
+				staticSprite3.positionFromCenter( -.16f, -.26f + .25f * i);
+			}
+			else
+			{
+			   staticSprite3.positionFromCenter( -.06f, -.26f + .25f * i);
+			}
+		}
+
+		//draw other stars
+		for(var j = 0; j < 3; j++)
+		{
+			UITextureInfo textInfo3 = _endLevelToolkit.textureInfoForFilename("star_earned.png");
+			Rect sourceRect3 = new Rect(0,0,textInfo3.frame.width, textInfo3.frame.height);
+			// Depth 7 is lower than the outlines' 8, so an earned star sits over its outline at
+			// the same position.
+			UISprite staticSprite3 = new UISprite( sourceRect3, 7, textInfo3.uvRect );
+			_endLevelToolkit.addSprite( staticSprite3 ); // Adds the game object and mesh renderer for this sprite to the toolkit.
+			_stars[j] = staticSprite3;
+			staticSprite3.parentUIObject = _background;
+			staticSprite3.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
+			if(j == 1)
+			{
+				staticSprite3.positionFromCenter( -.16f, -.26f + .25f * j);
+			}
+			else
+			{
+				staticSprite3.positionFromCenter( -.06f, -.26f + .25f * j);
+			}
+		}
+
+		//draw level select
+		UIButton staticSprite4 = UIButton.create(_endLevelToolkit, "levelSelect_up.png", "levelSelect_down.png", 0, 0); 
+		staticSprite4.parentUIObject = _background;
+		staticSprite4.positionFromCenter(.14f, -.26f);
+		staticSprite4.onTouchUpInside+= new System.Action<UIButton>(handelLevelSelect);
+		staticSprite4.scale = new Vector3(0.7f, 0.7f, 1) * scaleFactor;
+
+		//draw retry
+		UIButton staticSprite5 = UIButton.create(_endLevelToolkit, "retry_up.png", "retry_down.png", 0, 0); 
+		staticSprite5.parentUIObject = _background;
+		staticSprite5.positionFromCenter(.14f, -.01f);
+		staticSprite5.onTouchUpInside+= new System.Action<UIButton>(handelRetry);
+		staticSprite5.scale = new Vector3(0.7f, 0.7f, 1) * scaleFactor;
+
+		//draw pause button
+		_pause = UIButton.create(_endLevelToolkit, "pause_up.png", "pause_down.png", 0, 0); 
+		_pause.onTouchUpInside+= new System.Action<UIButton>(handelPause);
+		// The pause and play buttons are not multiplied by scaleFactor and have no parent, unlike
+		// the menu sprites, and both sit in the same bottom-left spot so only one is shown at a
+		// time.
+		_pause.scale = new Vector3(0.7f, 0.7f, 1);
+		_pause.positionFromBottomLeft(0.01f, 0.01f);
+
+		//draw play button
+		_play = UIButton.create(_endLevelToolkit, "play_up.png", "play_down.png", 0, 0); 
+		_play.onTouchUpInside+= new System.Action<UIButton>(handelPause);
+		_play.scale = new Vector3(0.7f, 0.7f, 1);
+		_play.positionFromBottomLeft(0.01f, 0.01f);
+		_play.hidden = true;
+
+		//hide thangs
+		_background.hidden = true;
+		_levelLabel.hidden = true;
+		canPause(false);
+
+	}
+
+	// Update is called once per frame
+	void Update () 
+	{
+		//handles setting the stars to only show for so long if we have just beaten the level
+		if(_firstUpdate)
+		{
+			_firstUpdate = false;
+		}
+		if(_showingStars)
+		{
+			_showStarsTimer -= Time.deltaTime;
+			// Once the timer runs out all three earned stars are hidden, whatever count showStars
+			// was given.
+			if(_showStarsTimer <= 0)
+			{
+				_showingStars = false;
+			   for(int i = 2; i >= 0; i--)
+				{
+					_stars[i].hidden = true;
+				}	
+			}
+		}
+	}
+
+	void updateStarCount()
+	{
+		// Stops the win-screen countdown so Update cannot hide the stars while the pause menu is
+		// showing them.
+		_showingStars = false;
+		// Hides earned stars from index 2 down while the round's count is at or below the index,
+		// e.g. 1 star hides indices 2 and 1 and keeps 0. It never unhides, so a star hidden here
+		// stays hidden until showStars runs.
+		for(int i = 2; i >= 0; i--)
+		{
+			if(LevelManager.GetInstance().starsEarnedThisRound() <= i)
+			{
+				_stars[i].hidden = true;
+			}
+		}
+	}
+	void updateLevelLabel()
+	{
+		string stringLabel = string.Empty + LevelManager.GetInstance().getCurrentLevel();
+		_levelLabel.text = stringLabel;
+	}
+
+    //if back to level select, go to beginning
+	public void handelLevelSelect( UIButton button ){
+		Application.LoadLevel(0);
+	}
+
+	//restart the level
+    public void handelRetry( UIButton button){
+		// Restarting also closes the menu and leaves the pause button hidden until canPause(true)
+		// is called.
+		LevelManager.GetInstance().restartMidLevel();
+		_pause.hidden = false;
+		_play.hidden = true;
+		_background.hidden = true;
+		_levelLabel.hidden = true;
+		canPause(false);
+	}
+
+
+	//handles the pausing and unpausing functions
+	public void handelPause(UIButton button)
+	{
+		// Toggles state: when paused, restores the pause button and hides the menu; otherwise
+		// opens the menu with the current level and star count.
+		if(LevelManager.GetInstance().isPaused())
+		{
+			    _pause.hidden = false;
+				_play.hidden = true;
+				LevelManager.GetInstance().unPause();
+			    _background.hidden = true;
+				_levelLabel.hidden = true;
+		}
+		else
+		{
+			// Looks up the UI component on the parent before the menu opens.
+			UI.instance = transform.parent.GetComponent<UI>();
+		   updateLevelLabel();
+		   _pause.hidden = true;
+		   _play.hidden = false;
+		   LevelManager.GetInstance().pause();
+		   _background.hidden = false;
+		   _levelLabel.hidden = false;
+			updateStarCount();
+		}
+
+	}
+
+	/// <summary>
+	/// Shows or hides only the pause button; the play button and menu are left alone.
+	/// </summary>
+	public void canPause( bool canPause )
+	{
+		if(canPause)
+		{
+			_pause.hidden = false;
+		}
+		else
+		{
+			_pause.hidden = true;
+		}
+	}
+
+	//handles telling the pause menu the stars earned this round so the win screen can show the right amount
+	public void showStars(int stars)
+	{
+		// stars must be no more than 3, the length of _stars, or this throws; zero or negative
+		// shows nothing but still starts the timer.
+		for(int i = 0; i < stars; i++)
+		{
+			_stars[i].hidden = false;
+		}
+		_showingStars = true;
+		// Seconds the earned stars stay visible before Update hides all three.
+		_showStarsTimer = 4;
+	}
+}
