@@ -165,15 +165,11 @@ public class PauseMenu : MonoBehaviour
 		// Stops the win-screen countdown so Update cannot hide the stars while the pause menu is
 		// showing them.
 		_showingStars = false;
-		// Hides earned stars from index 2 down while the round's count is at or below the index,
-		// e.g. 1 star hides indices 2 and 1 and keeps 0. It never unhides, so a star hidden here
-		// stays hidden until showStars runs.
+		// Shows earned star i when more than i stars were found this round and hides it otherwise,
+		// e.g. 1 star shows index 0 and hides indices 2 and 1.
 		for(int i = 2; i >= 0; i--)
 		{
-			if(LevelManager.GetInstance().starsEarnedThisRound() <= i)
-			{
-				_stars[i].hidden = true;
-			}
+			_stars[i].hidden = LevelManager.GetInstance().starsEarnedThisRound() <= i;
 		}
 	}
 	void updateLevelLabel()

@@ -35,9 +35,8 @@ public class WaterVolume : MonoBehaviour {
         //and modify their velocities based on their distance from the top.
 		foreach(MoveableObject curObject in _affectedObjects){
 			float waterSurface = transform.position.y + _volumeHeight;
-			// Depth is divided by the absolute height of the surface, so a surface at y = 0
-			// divides by zero and the same depth gives a different force at a different height.
-			float distOffWater = (waterSurface - curObject.transform.position.y) / waterSurface;	
+			// Depth below the surface as a fraction of the volume's own height.
+			float distOffWater = (waterSurface - curObject.transform.position.y) / _volumeHeight;	
 
 			if(distOffWater > 0){
 				// Upward speed reduces the lift through _bounceDampening, which damps bobbing at

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -11,5 +13,16 @@ public abstract class GameTest
 	{
 		Engine.Reset();
 		Scenes.Install();
+	}
+
+	protected static IEnumerable<UISprite> Sprites(string root, string image)
+	{
+		return GameObject.Find(root).GetComponentsInChildren<UIToolkit>().SelectMany(t => t.sprites).Where(s => s.imageName == image);
+	}
+
+	protected static void Touch(float x, float y, TouchPhase phase)
+	{
+		Input.touches = new[] { new Touch { position = new Vector2(x, y), phase = phase } };
+		Engine.Frame(Host.Step);
 	}
 }
