@@ -13,6 +13,7 @@ public abstract class GameTest
 	{
 		Engine.Reset();
 		Scenes.Install();
+		Pylon.FINAL_PYLON = false;
 	}
 
 	protected static IEnumerable<UISprite> Sprites(string root, string image)
