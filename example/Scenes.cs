@@ -35,7 +35,7 @@ namespace Example
 			BoxCollider box = g.AddComponent<BoxCollider>();
 			box.size = size;
 			box.isTrigger = trigger;
-			return g.AddComponent<T>();
+			return box as T ?? g.AddComponent<T>();
 		}
 
 		static UIToolkit Toolkit(string name, Transform parent)

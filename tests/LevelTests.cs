@@ -139,7 +139,9 @@ public class LevelTests : GameTest
 		Assert.False(ball.GetComponent<RigidBall>()._canMove);
 		Assert.Empty(Host.Buttons("pause_up.png"));
 		Assert.True(ball.rigidbody.velocity.x > 0);
-		Host.Run(3.5f);
+		Host.Run(2.1f);
+		Assert.True(ball.transform.localScale.x < .9f && Camera.isFaded());
+		Host.Run(1.5f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level1Done"));
 		Assert.Equal(1, PlayerPrefs.GetInt("LastLevelBeat"));
 		Assert.Equal(Vector3.one, ball.transform.localScale);
