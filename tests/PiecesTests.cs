@@ -32,6 +32,14 @@ public class PiecesTests : GameTest
 		return block;
 	}
 
+	/// <summary>A vine, floor vine or web piece: the collider on a child of the object it breaks.</summary>
+	static GameObject Vine(int layer)
+	{
+		GameObject piece = Block("piece", new Vector3(20, 5, 0), layer);
+		piece.transform.parent = new GameObject("Vine").transform;
+		return piece;
+	}
+
 	static Pylon MakePylon(Vector3 at)
 	{
 		Pylon pylon = Scenes.Make("Pylon", null, at).AddComponent<Pylon>();
@@ -118,12 +126,12 @@ public class PiecesTests : GameTest
 		Hit(ball, wall, new Vector3(30, 0, 0));
 		Assert.Equal(new[] { "hitWallSoft", "hitWallHard" }, played.Select(c => c.name));
 
-		GameObject[] vines = new[] { 12, 12, 13, 13, 14 }.Select(layer => Block("piece", new Vector3(20, 5, 0), layer).transform.parent = new GameObject("Vine").transform).Select(t => t.gameObject).ToArray();
-		Hit(ball, vines[0].transform.GetComponentsInChildren<Collider>()[0].gameObject, new Vector3(50, 0, 0));
-		Hit(ball, vines[1].GetComponentsInChildren<Collider>()[0].gameObject, new Vector3(80, 0, 0));
-		Hit(ball, vines[2].GetComponentsInChildren<Collider>()[0].gameObject, new Vector3(0, 30, 0));
-		Hit(ball, vines[3].GetComponentsInChildren<Collider>()[0].gameObject, new Vector3(0, 40, 0));
-		Hit(ball, vines[4].GetComponentsInChildren<Collider>()[0].gameObject, new Vector3(30, 0, 0), "OnCollisionExit");
+		GameObject[] vines = new[] { 12, 12, 13, 13, 14 }.Select(Vine).ToArray();
+		Hit(ball, vines[0], new Vector3(50, 0, 0));
+		Hit(ball, vines[1], new Vector3(80, 0, 0));
+		Hit(ball, vines[2], new Vector3(0, 30, 0));
+		Hit(ball, vines[3], new Vector3(0, 40, 0));
+		Hit(ball, vines[4], new Vector3(30, 0, 0), "OnCollisionExit");
 		Assert.Equal(new[] { true, false, true, false, false }, vines.Select(v => (bool)v));
 		Assert.Equal(new[] { "hitVines", "breakVines", "hitVines", "breakVines", "breakWeb" }, played.Skip(2).Select(c => c.name));
 		Assert.Equal(2, Engine.FindObjectsOfType<particleKiller>().Count);
@@ -135,11 +143,9 @@ public class PiecesTests : GameTest
 		GameObject ball = Host.PlayLevel(1);
 		Pad<Ultralight>(new Vector3(0, 5, 50), 10);
 		Pass(ball, 50);
-		GameObject vine = new GameObject("Vine"), web = new GameObject("Web");
-		Block("piece", new Vector3(20, 5, 0), 12).transform.parent = vine.transform;
-		Block("piece", new Vector3(20, 5, 0), 14).transform.parent = web.transform;
-		Hit(ball, vine.transform.FindChild("piece").gameObject, new Vector3(200, 0, 0));
-		Hit(ball, web.transform.FindChild("piece").gameObject, Vector3.zero, "OnCollisionExit");
+		GameObject vine = Vine(12), web = Vine(14);
+		Hit(ball, vine, new Vector3(200, 0, 0));
+		Hit(ball, web, Vector3.zero, "OnCollisionExit");
 		Assert.True(vine && web);
 	}
 
