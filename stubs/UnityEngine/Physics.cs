@@ -141,7 +141,7 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			foreach (Rigidbody body in Engine.Live<Rigidbody>()) body.Step(dt);
-			List<Collider> all = Engine.Live<Collider>().ToList();
+			List<Collider> all = Engine.Live<Collider>();
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			foreach (Collider moving in all.Where(c => c.rigidbody != null && !c.isTrigger))
 				foreach (Collider trigger in all.Where(c => c.isTrigger && c.gameObject != moving.gameObject))
