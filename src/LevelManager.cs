@@ -112,6 +112,7 @@ public class LevelManager : MonoBehaviour
 
 	public void loseLevel(){ //call to end level after death
 		_isRunning = false;
+		_pauseUI.canPause(false);
 		if(_ball==null)
 			_ball = GameObject.Find("Ball(Clone)");
 		_ball.GetComponent<RigidBall>().clearPowerups();

@@ -20,6 +20,15 @@ public class LevelTests : GameTest
 		Engine.Frame(Host.Step);
 	}
 
+	/// <summary>Tilts the ball along z, away from the star and goal, off the floor's edge until the end screen.</summary>
+	static void FallOff()
+	{
+		Input.acceleration = new Vector3(0, 1, 0);
+		for (int frame = 0; frame < 1200 && GameObject.Find("EndLevelUI(Clone)") == null; frame++) Engine.Frame(Host.Step);
+		Input.acceleration = Vector3.zero;
+		Engine.Frame(Host.Step);
+	}
+
 	[Fact]
 	public void Example_PlaysMenuStarGoalAndSaves()
 	{
@@ -75,7 +84,7 @@ public class LevelTests : GameTest
 		Host.Run(.1f);
 		ball.rigidbody.velocity = Vector3.zero;
 		Host.Run(.5f);
-		Assert.Equal(Vector3.zero, ball.rigidbody.velocity);
+		Assert.Equal(Vector3.zero, Vector3.Scale(ball.rigidbody.velocity, new Vector3(1, 0, 1)));
 		Assert.Equal(0, ball.audio.volume);
 		ball.transform.position = new Vector3(0, 5, 0);
 		ball.GetComponent<RigidBall>()._canMove = false;
@@ -198,11 +207,12 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void Falling_LosesTheLevel()
+	public void FallingOffTheFloor_LosesTheLevel_WithNoPauseButton()
 	{
 		GameObject ball = Host.PlayLevel(1);
-		ball.transform.position = new Vector3(0, -101, 0);
-		Host.Run(.5f);
+		FallOff();
+		Assert.True(ball.transform.position.y <= -100 && ball.transform.position.z > 500);
+		Assert.Empty(Host.Buttons("pause_up.png"));
 		Assert.Null(GameObject.Find("LevelPieces"));
 		Assert.NotNull(GameObject.Find("EndLevelUI(Clone)"));
 		Assert.True(Camera.isFaded());
@@ -224,7 +234,8 @@ public class LevelTests : GameTest
 		Assert.Equal(1, ShownStars("EndLevelUI(Clone)"));
 		Host.Tap("retry_up.png");
 		Assert.Equal(1, Manager.getCurrentLevel());
-		Goal(Host.PlayLevel(1));
+		Host.Run(4.5f);
+		Goal(ball);
 		Host.Tap("next_up.png");
 		Assert.Equal(2, Manager.getCurrentLevel());
 		Host.Run(4);
@@ -239,9 +250,8 @@ public class LevelTests : GameTest
 	[Fact]
 	public void EndScreen_HidesNextWhenTheNextLevelIsLockedOrNotBuilt()
 	{
-		GameObject ball = Host.PlayLevel(1);
-		ball.transform.position = new Vector3(0, -101, 0);
-		Host.Run(.5f);
+		Host.PlayLevel(1);
+		FallOff();
 		Assert.Empty(Host.Buttons("next_up.png"));
 		PlayerPrefs.SetInt("Level2Done", 1);
 		Goal(Host.PlayLevel(3));
@@ -276,7 +286,8 @@ public class LevelTests : GameTest
 		Host.Tap("retry_up.png");
 		Assert.Equal(0, Manager.starsEarnedThisRound());
 		Assert.False(Sprites("PauseUI(Clone)", "background.png").Single().shown);
-		Assert.Equal(new Vector3(0, 5, 0), Host.PlayLevel(1).transform.position);
+		Host.Run(4.5f);
+		Assert.Equal(new Vector3(0, 5, 0), ball.transform.position);
 		Host.Tap("pause_up.png");
 		Host.Tap("levelSelect_up.png");
 		Assert.NotNull(GameObject.Find("UI"));

@@ -285,31 +285,33 @@ public class PiecesTests : GameTest
 	}
 
 	[Fact]
-	public void Water_LiftsBelowTheSurface_CarriesAndSplashes_TexturesSwayAndTile()
+	public void Water_FloatsABodyAtRestUnderTheSurface_CarriesAndSplashes_TexturesSwayAndTile()
 	{
 		WaterVolume water = Scenes.Box<WaterVolume>("Water", null, new Vector3(0, -30, 0), new Vector3(25, 1, 50), true);
 		water.transform.localScale = new Vector3(4, 20, 2);
 		water.GetComponent<BoxCollider>().center = new Vector3(0, .5f, 0);
 		water.gameObject.AddComponent<AudioSource>();
 		water._volumeHeight = 20;
-		water._flowVector = new Vector3(0, 0, 5);
+		water._flowVector = new Vector3(0, 0, 1);
+		water._bounceDampening = .08f;
 		Renderer surface = Scenes.Make("surface", water.transform, new Vector3(0, -10, 0)).AddComponent<Renderer>();
 		surface.gameObject.AddComponent<WaterAnimator>()._direction = 1;
 		GameObject roof = Scenes.Make("Roof", null, new Vector3(0, 50, 0));
 		roof.transform.localScale = new Vector3(3, 1, 5);
 		Scenes.Make("tiles", roof.transform, Vector3.zero).AddComponent<Renderer>();
 		roof.AddComponent<roofScaler>();
-		SlidingBlock block = Block("block", new Vector3(0, -5, 0), 0).AddComponent<SlidingBlock>();
-		block.gameObject.AddComponent<Rigidbody>().velocity = new Vector3(0, -20, 0);
+		SlidingBlock block = Block("block", Vector3.zero, 0).AddComponent<SlidingBlock>();
+		block.gameObject.AddComponent<Rigidbody>();
 		block._bouyancy = 3;
-		Host.Run(.3f);
-		Assert.True(water.audio.isPlaying);
-		Assert.Equal(20 / 80f, water.audio.volume, 3);
 		Host.Run(1.5f);
-		Assert.True(block.rigidbody.velocity.y > 0);
-		Assert.True(block.rigidbody.velocity.z > 5);
+		Assert.True(water.audio.isPlaying);
+		Assert.Equal(System.Math.Sqrt(2 * 9.81 * 8) / 80, water.audio.volume, 2);
+		Host.Run(4.5f);
+		Assert.InRange(block.transform.position.y, -17, -16.4);
+		Assert.InRange(block.rigidbody.velocity.y, -.3f, .3f);
+		Assert.True(block.rigidbody.velocity.z > 3);
 		Assert.Equal(new Vector2(4, 2), surface.material.mainTextureScale);
-		Assert.InRange(surface.material.mainTextureOffset.x, .05f, .1f);
+		Assert.Equal(.1f * Mathf.Sin(Time.time), surface.material.mainTextureOffset.x, 4);
 		Assert.Equal(new Vector2(3, 5), roof.transform.FindChild("tiles").renderer.material.mainTextureScale);
 	}
 

@@ -1,5 +1,6 @@
-// Stand-in for Unity's physics: bodies moved by the forces scripts apply (mass, drag; no gravity
-// or contacts), box and sphere colliders tested by their bounds. Not Unity; see README.md.
+// Stand-in for Unity's physics: bodies moved by the forces scripts apply (mass, drag) and by
+// gravity, standing on the top of solid colliders below their centre (no other contacts), box and
+// sphere colliders tested by their bounds. Not Unity; see README.md.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,12 +18,24 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force) { _force += force; }
 
-		internal void Step(float dt)
+		/// <summary>Moves by force and gravity, then stands on the highest solid top at or below its centre.</summary>
+		internal void Step(float dt, List<Collider> solids)
 		{
 			if (isKinematic) return;
-			velocity = (velocity + _force / mass * dt) * Mathf.Clamp01(1 - drag * dt);
+			velocity = (velocity + (_force / mass + Physics.gravity) * dt) * Mathf.Clamp01(1 - drag * dt);
 			_force = Vector3.zero;
 			transform.position += velocity * dt;
+			Collider own = GetComponent<Collider>();
+			if (own == null || own.isTrigger) return;
+			float top = float.MinValue;
+			foreach (Collider solid in solids)
+			{
+				float solidTop = solid.Center.y + solid.Extents.y;
+				if (solid.gameObject != gameObject && solidTop <= own.Center.y && solidTop > top && own.Overlaps(solid)) top = solidTop;
+			}
+			if (top == float.MinValue) return;
+			transform.position += Vector3.up * (top - (own.Center.y - own.Extents.y));
+			if (velocity.y < 0) velocity.y = 0;
 		}
 	}
 
@@ -140,8 +153,8 @@ namespace UnityEngine
 		/// <summary>Moves the bodies, then sends trigger enter and exit to both objects' scripts.</summary>
 		internal static void Step(float dt)
 		{
-			foreach (Rigidbody body in Engine.Live<Rigidbody>()) body.Step(dt);
 			List<Collider> all = Engine.Live<Collider>();
+			foreach (Rigidbody body in Engine.Live<Rigidbody>()) body.Step(dt, all.Where(c => !c.isTrigger).ToList());
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			foreach (Collider moving in all.Where(c => c.rigidbody != null && !c.isTrigger))
 				foreach (Collider trigger in all.Where(c => c.isTrigger && c.gameObject != moving.gameObject))
