@@ -154,7 +154,8 @@ namespace UnityEngine
 		internal static void Step(float dt)
 		{
 			List<Collider> all = Engine.Live<Collider>();
-			foreach (Rigidbody body in Engine.Live<Rigidbody>()) body.Step(dt, all.Where(c => !c.isTrigger).ToList());
+			List<Collider> solids = all.Where(c => !c.isTrigger).ToList();
+			foreach (Rigidbody body in Engine.Live<Rigidbody>()) body.Step(dt, solids);
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			foreach (Collider moving in all.Where(c => c.rigidbody != null && !c.isTrigger))
 				foreach (Collider trigger in all.Where(c => c.isTrigger && c.gameObject != moving.gameObject))
