@@ -100,13 +100,13 @@ public class BigGate : MonoBehaviour {
             return;
         }
 
-        // Stopping is checked before the time advances, so one last frame runs past _timeToMove
-        // and the ease lands at its end.
+        // Stopping is checked before the time advances, and the time stops at _timeToMove, so the
+        // ease lands at its end.
         if(_moveTime >= _timeToMove){
             _moving = false;
         }
 
-        _moveTime += Time.deltaTime;
+        _moveTime = Mathf.Min(_moveTime + Time.deltaTime, _timeToMove);
         // Cosine ease-in and ease-out from 0 to 1; at half of _timeToMove it reaches exactly 0.5.
         float percentFromStart = (-.5f) * Mathf.Cos(_moveTime / _timeToMove * Mathf.PI) + .5f;
 

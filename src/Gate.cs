@@ -39,7 +39,7 @@ public class Gate : Switchable {
             audio.Stop();
         }
 
-        _moveTime += Time.deltaTime;
+        _moveTime = Mathf.Min(_moveTime + Time.deltaTime, _timeToMove);
         // This uses the same cosine ease as BigGate, running from the start of the move to its
         // target over _timeToMove.
         float percentFromStart = (-.5f) * Mathf.Cos(_moveTime / _timeToMove * Mathf.PI) + .5f;
@@ -61,7 +61,7 @@ public class Gate : Switchable {
             updateTimer();
             _moving = true;
         }
-        else if(_up){
+        else if(!_onIsUp && _up){
             audio.Play();
             _up = false;
             updateTimer();
@@ -76,7 +76,7 @@ public class Gate : Switchable {
             updateTimer();
             _moving = true;
         }
-        else if(!_up){
+        else if(!_onIsUp && !_up){
             audio.Play();
             _up = true;
             updateTimer();

@@ -299,8 +299,9 @@ public class MainMenu : MonoBehaviour {
 		if(_uiState==MenuState.MAIN_MENU && !_sliding){
 			GameObject g = GameObject.Find("UI");
 			Destroy(g);
-			// Continue starts at the level after the last beaten one, or level 1 with no save.
-			LevelManager.GetInstance().initilizeLevel(PlayerPrefs.GetInt("LastLevelBeat", 0)+1);
+			// Continue starts at the level after the last beaten one, or level 1 with no save; once the
+			// last built level is beaten, it replays that one.
+			LevelManager.GetInstance().initilizeLevel(Mathf.Min(PlayerPrefs.GetInt("LastLevelBeat", 0)+1, Application.levelCount-1));
 			_menuCam._kill=true;
 			_menuCam.transform.position += Vector3.down*1000f;
 		}

@@ -91,10 +91,9 @@ public class Pylon : Switchable {
 			
 			case scriptState.PAN_UP_PYLON:
 
-				// The lerp factor is _scriptTime*.25 - .1, which stays clamped at the start for
-				// 0.4 s and reaches the end at 4.4 s, after the state has already moved on at 4.1
-				// s.
-				_ballCamera.transform.position = Vector3.Lerp(this.transform.position + Vector3.up*100 + Vector3.back*50,this.transform.position + Vector3.up*150 + Vector3.back*50,_scriptTime*.25f - .1f);
+				// The lerp factor is (_scriptTime - .1)*.25, which stays clamped at the start for
+				// 0.1 s and reaches the end at 4.1 s, as the state moves on.
+				_ballCamera.transform.position = Vector3.Lerp(this.transform.position + Vector3.up*100 + Vector3.back*50,this.transform.position + Vector3.up*150 + Vector3.back*50,(_scriptTime - .1f)*.25f);
 				
 				if(_scriptTime >= 4.1f)
 				{

@@ -35,6 +35,10 @@ public class MenuTests : GameTest
 		Assert.Null(GameObject.Find("UI"));
 		Assert.True(music.volume < 1);
 		Assert.Null(GameObject.Find("Menu Camera"));
+		PlayerPrefs.SetInt("LastLevelBeat", 3);
+		Host.StartMenu();
+		Host.Tap("start_up.png");
+		Assert.Equal(3, LevelManager.GetInstance().getCurrentLevel());
 	}
 
 	[Fact]

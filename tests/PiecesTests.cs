@@ -205,6 +205,15 @@ public class PiecesTests : GameTest
 		Assert.InRange(gate.transform.position.y, y - 1, y);
 		Host.Run(1);
 		Assert.Equal(-20, gate.transform.position.y, 0);
+		gate._onIsUp = true;
+		gate.onSwitchOff();
+		Host.Run(1.1f);
+		Assert.Equal(-20, gate.transform.position.y, 0);
+		gate.onSwitchOn();
+		Host.Run(1.1f);
+		gate.onSwitchOn();
+		Host.Run(1.1f);
+		Assert.Equal(0, gate.transform.position.y, 0);
 	}
 
 	[Fact]

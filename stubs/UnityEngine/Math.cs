@@ -147,6 +147,8 @@ namespace UnityEngine
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
+		public static float Min(float a, float b) { return Math.Min(a, b); }
+		public static int Min(int a, int b) { return Math.Min(a, b); }
 		public static float Clamp(float f, float min, float max) { return f < min ? min : f > max ? max : f; }
 		public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
 		/// <summary>t is clamped to 0..1, as in Unity.</summary>
