@@ -47,71 +47,71 @@ public class PauseMenu : MonoBehaviour
 		_textToolkit.transform.position -= Vector3.forward * 10;
 
 		//draw pause title
-		UITextureInfo texInfo2 = _endLevelToolkit.textureInfoForFilename("pause.png");
-		Rect sourceRect2 = new Rect( 0, 0, texInfo2.frame.width, texInfo2.frame.height );
-		UISprite staticLevel2 = new UISprite( sourceRect2, 11, texInfo2.uvRect );
-		_endLevelToolkit.addSprite( staticLevel2 ); // Adds the game object and mesh renderer for this sprite to the toolkit.
-		staticLevel2.parentUIObject = _background;
-		staticLevel2.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
-		staticLevel2.positionFromCenter(-.28f, 0f );
+		UITextureInfo pauseTitleInfo = _endLevelToolkit.textureInfoForFilename("pause.png");
+		Rect pauseTitleRect = new Rect( 0, 0, pauseTitleInfo.frame.width, pauseTitleInfo.frame.height );
+		UISprite pauseTitle = new UISprite( pauseTitleRect, 11, pauseTitleInfo.uvRect );
+		_endLevelToolkit.addSprite( pauseTitle ); // Adds the game object and mesh renderer for this sprite to the toolkit.
+		pauseTitle.parentUIObject = _background;
+		pauseTitle.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
+		pauseTitle.positionFromCenter(-.28f, 0f );
 
 
 		//draw stars
 		for(var i = 0; i < 3; i++)
 		{
-			UITextureInfo textInfo3 = _endLevelToolkit.textureInfoForFilename("star_outline.png");
-			Rect sourceRect3 = new Rect(0,0,textInfo3.frame.width, textInfo3.frame.height);
-			UISprite staticSprite3 = new UISprite( sourceRect3, 8, textInfo3.uvRect );
-			_endLevelToolkit.addSprite( staticSprite3 ); // Adds the game object and mesh renderer for this sprite to the toolkit.
-			staticSprite3.parentUIObject = _background;
-			staticSprite3.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
+			UITextureInfo starOutlineInfo = _endLevelToolkit.textureInfoForFilename("star_outline.png");
+			Rect starRect = new Rect(0,0,starOutlineInfo.frame.width, starOutlineInfo.frame.height);
+			UISprite starSprite = new UISprite( starRect, 8, starOutlineInfo.uvRect );
+			_endLevelToolkit.addSprite( starSprite ); // Adds the game object and mesh renderer for this sprite to the toolkit.
+			starSprite.parentUIObject = _background;
+			starSprite.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
 			// The middle star sits at a different vertical offset from the two side stars; the
 			// earned-star loop repeats these positions so each earned star covers its outline.
 			if(i == 1)
 			{
-				staticSprite3.positionFromCenter( -.16f, -.26f + .25f * i);
+				starSprite.positionFromCenter( -.16f, -.26f + .25f * i);
 			}
 			else
 			{
-			   staticSprite3.positionFromCenter( -.06f, -.26f + .25f * i);
+			   starSprite.positionFromCenter( -.06f, -.26f + .25f * i);
 			}
 		}
 
 		//draw other stars
 		for(var j = 0; j < 3; j++)
 		{
-			UITextureInfo textInfo3 = _endLevelToolkit.textureInfoForFilename("star_earned.png");
-			Rect sourceRect3 = new Rect(0,0,textInfo3.frame.width, textInfo3.frame.height);
+			UITextureInfo starEarnedInfo = _endLevelToolkit.textureInfoForFilename("star_earned.png");
+			Rect starRect = new Rect(0,0,starEarnedInfo.frame.width, starEarnedInfo.frame.height);
 			// Depth 7 is lower than the outlines' 8, so an earned star sits over its outline at
 			// the same position.
-			UISprite staticSprite3 = new UISprite( sourceRect3, 7, textInfo3.uvRect );
-			_endLevelToolkit.addSprite( staticSprite3 ); // Adds the game object and mesh renderer for this sprite to the toolkit.
-			_stars[j] = staticSprite3;
-			staticSprite3.parentUIObject = _background;
-			staticSprite3.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
+			UISprite starSprite = new UISprite( starRect, 7, starEarnedInfo.uvRect );
+			_endLevelToolkit.addSprite( starSprite ); // Adds the game object and mesh renderer for this sprite to the toolkit.
+			_stars[j] = starSprite;
+			starSprite.parentUIObject = _background;
+			starSprite.scale = new Vector3(0.8f, 0.8f, 1) * scaleFactor;
 			if(j == 1)
 			{
-				staticSprite3.positionFromCenter( -.16f, -.26f + .25f * j);
+				starSprite.positionFromCenter( -.16f, -.26f + .25f * j);
 			}
 			else
 			{
-				staticSprite3.positionFromCenter( -.06f, -.26f + .25f * j);
+				starSprite.positionFromCenter( -.06f, -.26f + .25f * j);
 			}
 		}
 
 		//draw level select
-		UIButton staticSprite4 = UIButton.create(_endLevelToolkit, "levelSelect_up.png", "levelSelect_down.png", 0, 0); 
-		staticSprite4.parentUIObject = _background;
-		staticSprite4.positionFromCenter(.14f, -.26f);
-		staticSprite4.onTouchUpInside+= new System.Action<UIButton>(handelLevelSelect);
-		staticSprite4.scale = new Vector3(0.7f, 0.7f, 1) * scaleFactor;
+		UIButton levelSelectButton = UIButton.create(_endLevelToolkit, "levelSelect_up.png", "levelSelect_down.png", 0, 0); 
+		levelSelectButton.parentUIObject = _background;
+		levelSelectButton.positionFromCenter(.14f, -.26f);
+		levelSelectButton.onTouchUpInside+= new System.Action<UIButton>(handelLevelSelect);
+		levelSelectButton.scale = new Vector3(0.7f, 0.7f, 1) * scaleFactor;
 
 		//draw retry
-		UIButton staticSprite5 = UIButton.create(_endLevelToolkit, "retry_up.png", "retry_down.png", 0, 0); 
-		staticSprite5.parentUIObject = _background;
-		staticSprite5.positionFromCenter(.14f, -.01f);
-		staticSprite5.onTouchUpInside+= new System.Action<UIButton>(handelRetry);
-		staticSprite5.scale = new Vector3(0.7f, 0.7f, 1) * scaleFactor;
+		UIButton retryButton = UIButton.create(_endLevelToolkit, "retry_up.png", "retry_down.png", 0, 0); 
+		retryButton.parentUIObject = _background;
+		retryButton.positionFromCenter(.14f, -.01f);
+		retryButton.onTouchUpInside+= new System.Action<UIButton>(handelRetry);
+		retryButton.scale = new Vector3(0.7f, 0.7f, 1) * scaleFactor;
 
 		//draw pause button
 		_pause = UIButton.create(_endLevelToolkit, "pause_up.png", "pause_down.png", 0, 0); 
