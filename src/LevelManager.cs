@@ -116,8 +116,7 @@ public class LevelManager : MonoBehaviour
 		if(_ball==null)
 			_ball = GameObject.Find("Ball(Clone)");
 		_ball.GetComponent<RigidBall>().clearPowerups();
-		GameObject temp = GameObject.Find("Main Camera(Clone)");
-		BallCameraController ballCam = (BallCameraController)temp.GetComponent(typeof(BallCameraController));
+		BallCameraController ballCam = (BallCameraController)GameObject.Find("Main Camera(Clone)").GetComponent(typeof(BallCameraController));
 		ballCam.FadeOut();
 		Destroy(GameObject.Find("LevelPieces"));
 		_oldLight = GameObject.Find("Directional light");

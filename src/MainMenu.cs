@@ -349,7 +349,7 @@ public class MainMenu : MonoBehaviour {
 				_menuCam._kill=true;
 				_menuCam.transform.position += Vector3.down*1000f;
 			}else{
-				Debug.Log((int)button.userData);
+				Debug.Log(button.userData);
 			}
 		}
 	}

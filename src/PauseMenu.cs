@@ -24,7 +24,7 @@ public class PauseMenu : MonoBehaviour
 		}
 		// Reference width is 480 or 800 in HD, so on an 800-wide HD screen scaleFactor is 1 and on
 		// a 1600-wide one it is 2.
-		float scaleFactor = (float)Screen.width / width;
+		float scaleFactor = Screen.width / width;
 		//draw background
 		UITextureInfo texInfo = _endLevelToolkit.textureInfoForFilename("background.png");
 		Rect sourceRect = new Rect(0, 0, texInfo.frame.width, texInfo.frame.height);
@@ -174,8 +174,7 @@ public class PauseMenu : MonoBehaviour
 	}
 	void updateLevelLabel()
 	{
-		string stringLabel = string.Empty + LevelManager.GetInstance().getCurrentLevel();
-		_levelLabel.text = stringLabel;
+		_levelLabel.text = string.Empty + LevelManager.GetInstance().getCurrentLevel();
 	}
 
     //if back to level select, go to beginning
